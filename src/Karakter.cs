@@ -3,8 +3,6 @@ using UnityEngine.AI;
 using UnityEngine.InputSystem;
 using System.Collections.Generic;
 
-public enum Durum { Serbest, KoltugaGidiyor, Oturuyor, Yatiyor, Emote, AktiviteyeGidiyor, Aktivite }
-
 [RequireComponent(typeof(NavMeshAgent))]
 public class Karakter : MonoBehaviour
 {

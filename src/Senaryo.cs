@@ -28,10 +28,10 @@ public class Senaryo : MonoBehaviour
     /// </summary>
     Karakter Kim(string id) => O.karakterler.FirstOrDefault(k => k != null && k.kimlik == id && k.gameObject.activeInHierarchy);
     /// <summary>
-    /// Null-safe. It excludes the player-controlled character and anyone not in the Hazir state, so
+    /// Null-safe. It excludes the player-controlled character and anyone not in the Serbest state, so
     /// busy characters are never pulled into an event.
     /// </summary>
-    bool Musait(Karakter k) => k != null && !k.oyuncu && k.durum == Durum.Hazir && k.gameObject.activeInHierarchy;
+    bool Musait(Karakter k) => k != null && !k.oyuncu && k.durum == Durum.Serbest && k.gameObject.activeInHierarchy;
     /// <summary>
     /// Shuffled on every call. Two calls can return different orders, so
     /// Musaitler().FirstOrDefault() picks a random available character each time.

@@ -36,7 +36,7 @@ public class Vitrin : MonoBehaviour
         O.VitrinBasla();
         var ka = Kamera.Ana;
         ka.sinema = false;
-        ka.HedefDegis(k.transform, hemen: true);
+        ka.HedefDegis(k.transform, aninda: true);
         // yaw is relative to the character's heading turned by 180°.
         ka.yaw = k.transform.eulerAngles.y + 180f + yaw;
         ka.pitch = pitch; ka.mesafe = mesafe;

@@ -38,7 +38,7 @@ public static class Yardim
     /// The integer Random.Range excludes its maximum, so any index can come back. An empty list
     /// throws.
     /// </summary>
-    public static T Sec<T>(IList<T> l) { return l[Random.Range(0, l.Count)]; }
+    public static T Sec<T>(this IList<T> l) { return l[Random.Range(0, l.Count)]; }
     public static AudioClip Klip(string ad)
     {
         AudioClip c;

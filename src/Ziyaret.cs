@@ -224,7 +224,7 @@ public class Ziyaret : MonoBehaviour
     static float Kur_KAT => 3.2f;
 
     // ==================== HAVUZ PARTİSİ ====================
-    public void HavuzPartisi(int secim)
+    public void HavuzPartisi(int secim = 0)
     {
         StartCoroutine(HavuzAkisi(secim));
     }
