@@ -42,8 +42,8 @@ public class Kayitci : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
             var tex = ScreenCapture.CaptureScreenshotAsTexture();
-            // The leading k is a literal, so frame 5 becomes k00005.jpg.
-            File.WriteAllBytes(Path.Combine(klasor, kare.ToString("k00000") + ".jpg"),
+            // The quoted k is a literal, so frame 5 becomes k00005.jpg.
+            File.WriteAllBytes(Path.Combine(klasor, kare.ToString("'k'00000") + ".jpg"),
                 tex.EncodeToJPG(88));
             Destroy(tex);
             kare++;

@@ -140,6 +140,7 @@ namespace UnityEngine
         {
             var g = new GameObject(tip.ToString());
             var r = g.AddComponent<MeshRenderer>();
+            r.sharedMaterial = new Material { name = "Default-Material" };
             r.boyut = tip == PrimitiveType.Quad ? new Vector3(1, 1, 0) : Vector3.one;
             if (tip == PrimitiveType.Sphere) g.AddComponent<SphereCollider>();
             else if (tip == PrimitiveType.Quad) g.AddComponent<MeshCollider>().boyut = r.boyut;
