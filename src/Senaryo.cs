@@ -173,9 +173,9 @@ public class Senaryo : MonoBehaviour
     {
         // The door sound plays for every choice, including the hand-off below.
         O.onKapi?.Cal();
-        // Choice 1 is handed to Yonetmen's non-public Kargo method by reflection. If that method
+        // Choice 1 is handed to Yonetmen's public Kargo method by reflection. If that method
         // is renamed, the lookup gives null and nothing happens.
-        if (s == 1) { Y?.GetType().GetMethod("Kargo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.Invoke(Y, null); yield break; }
+        if (s == 1) { Y?.GetType().GetMethod("Kargo", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)?.Invoke(Y, null); yield break; }
 
         // Falls back to a random available character. If there is none, the coroutine ends after
         // the door sound.
@@ -227,8 +227,8 @@ public class Senaryo : MonoBehaviour
                 }
                 else if (s == 1)
                 {
-                    // The power cut runs through a non-public Yonetmen method found by name.
-                    Y.GetType().GetMethod("ElektrikGitti", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.Invoke(Y, null);
+                    // The power cut runs through a public Yonetmen method found by name.
+                    Y.GetType().GetMethod("ElektrikGitti", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)?.Invoke(Y, null);
                 }
                 else
                 {
@@ -279,7 +279,7 @@ public class Senaryo : MonoBehaviour
             },
             s =>
             {
-                var f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var f = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
                 if (s == 0) Y.GetType().GetMethod("Pizza", f)?.Invoke(Y, null);
                 else if (s == 1)
                 {
@@ -311,7 +311,7 @@ public class Senaryo : MonoBehaviour
             },
             s =>
             {
-                var f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var f = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
                 // Choices 0 and 1 both start the fireside chat. Choice 1 also adds the extra
                 // darkening.
                 if (s < 2) { Y.GetType().GetMethod("SomineSohbeti", f)?.Invoke(Y, null); if (s == 1) StartCoroutine(EkstraKorku()); }
