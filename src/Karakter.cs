@@ -130,6 +130,8 @@ public class Karakter : MonoBehaviour
             if (Yardim.Bas(Key.G)) EmoteBasla("laugh", 2.5f);
             if (Yardim.Bas(Key.H)) EmoteBasla("dance", 6f);
             if (Yardim.Bas(Key.T)) EmoteBasla("talk", 3f);
+            // An emote started this frame keeps its clip instead of HareketAnimasyonu's.
+            if (durum == Durum.Emote) return;
         }
         else
         {
