@@ -160,10 +160,10 @@ public static class Sahne
         Aktivite("Cengiz'le boks", "Cengiz'e vur", new Vector3(1, 0, 10), 270, "cengiz");
         Aktivite("buzdolabı", "buzdolabını aç", new Vector3(6.8f, 0, 11), 0, "buzdolabi");
         Aktivite("akvaryum", "akvaryuma bak", new Vector3(1.6f, 3.2f, 10.4f), 0, "akvaryum");
-        Aktivite("karınca çiftliği", "karıncalara bak", new Vector3(8.8f, 3.2f, 7), 90, "karinca");
-        Aktivite("çamaşır", "çamaşırı as", new Vector3(9, 3.2f, 11), 0, "camasir");
+        Aktivite("karınca çiftliği", "karıncalara bak", new Vector3(8.8f, 3.2f, 6.5f), 90, "karinca");
+        Aktivite("çamaşır", "çamaşırı as", new Vector3(9.2f, 3.2f, 4.5f), 0, "camasir");
         Aktivite("kart paketi", "paket aç", new Vector3(4, 0, 8.6f), 0, "kart");
-        Aktivite("tarantulayı kola al", "tarantulayı al", new Vector3(7, 3.2f, 10.6f), 0, "tarantula", kimler: "elraenn");
+        Aktivite("tarantulayı kola al", "tarantulayı al", new Vector3(6.2f, 3.2f, 10.6f), 0, "tarantula", kimler: "elraenn");
         var barista = Aktivite("barista", "limonata yap", new Vector3(6.5f, 0, 10.8f), 0, kimler: "mustafa");
         barista.elde = "Kahve";
         Aktivite("maçı izle", "maçı izle", new Vector3(6.5f, 0, 2.8f), 180);

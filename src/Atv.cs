@@ -28,12 +28,12 @@ public override bool Uygun(Karakter k)=>surucu==null;
 public override void Kullan(Karakter k)=>Bin(k,false);
 void Bin(Karakter k,bool oto){
 // The navigation agent is switched off so it cannot fight the parented ride.
-surucu=k;otomatik=oto;k.ajan.enabled=false;k.durum=Durum.Surus;
+surucu=k;otomatik=oto;binKare=Time.frameCount;k.ajan.enabled=false;k.durum=Durum.Surus;
 k.transform.SetParent(transform,true);k.transform.localPosition=new Vector3(0,0,.12f);k.transform.localRotation=Quaternion.identity;
 k.Oynat("ride",.2f);Yardim.Cal("koltuk",transform.position,.5f);
 Oyun.I?.Olay("atv",k,null);
 if(!oto&&k.oyuncu)Gorevler.Tamamla("atv");if(tepsi)tepsi.SetActive(oto&&Random.value<.6f);if(tepsi&&tepsi.activeSelf)k.Konus("Tepsi servisi ATV ile!",3);}
-bool otomatik;int turIndex;float otoBitis;Vector3 basPoz;Quaternion basRot;
+bool otomatik;int turIndex,binKare;float otoBitis;Vector3 basPoz;Quaternion basRot;
 public GameObject tepsi;
 public void In(){if(surucu==null)return;var s=surucu;surucu=null;otomatik=false;
 // The rider is returned under the parent of Oyun.I's transform and placed 1.1 to the vehicle's
@@ -52,8 +52,9 @@ int EnYakinNokta(){int b=0;float bm=1e9f;for(int i=0;i<tur.Count;i++){float d=(t
 Light far;
 void Update(){
 float ileri=0,don=0;
+// The E press that mounted is not read again as a dismount in the same frame.
 if(surucu!=null){
- if(surucu.oyuncu&&!otomatik){var v=Yardim.Yon();ileri=v.y;don=v.x;if(Yardim.Bas(Key.E)){In();return;}}
+ if(surucu.oyuncu&&!otomatik){var v=Yardim.Yon();ileri=v.y;don=v.x;if(Yardim.Bas(Key.E)&&Time.frameCount>binKare){In();return;}}
  else{otomatik=true;
  Vector3 h=tur[turIndex]-transform.position;h.y=0;
  // Advances to the next waypoint within 3 units and wraps after the last.
