@@ -45,6 +45,7 @@ namespace UnityEngine
             var kaynak = o as GameObject ?? (o as Component)?.gameObject ?? throw new ArgumentException("Instantiate needs a GameObject or a Component");
             var eslesme = new Dictionary<Object, Object>();
             var kopya = kaynak.Klonla(eslesme);
+            kopya.name = kaynak.name + "(Clone)";
             // References inside the copied hierarchy point at the copies, as in Unity.
             foreach (var c in eslesme.Values.OfType<Component>())
                 for (var t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)

@@ -76,7 +76,7 @@ public class EkranTestleri : Ortam
         var gecilir = typeof(YarisOyunu).GetMethod("Gecilir", BindingFlags.Instance | BindingFlags.NonPublic);
         var dunya = typeof(YarisOyunu).GetMethod("Dunya", BindingFlags.Instance | BindingFlags.NonPublic);
         var (yon, tus) = new[] { (Vector2Int.right, Key.D), (Vector2Int.left, Key.A), (Vector2Int.up, Key.W), (Vector2Int.down, Key.S) }
-            .First(d => (bool)gecilir.Invoke(lab, new object[] { cikis - d.Item1, d.Item1 }));
+            .First(d => (cikis - d.Item1).x < 17 && (cikis - d.Item1).y is >= 0 and < 9 && (bool)gecilir.Invoke(lab, new object[] { cikis - d.Item1, d.Item1 }));
         Alan(lab, "oHuc", cikis - yon);
         Alan(lab, "oPoz", dunya.Invoke(lab, new object[] { cikis - yon }));
         Alan(lab, "hareket", false);

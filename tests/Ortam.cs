@@ -70,7 +70,7 @@ public abstract class Ortam : IDisposable
         if (!k.gameObject.activeSelf) k.gameObject.SetActive(true);
         if (k.durum == Durum.Aktivite || k.durum == Durum.AktiviteyeGidiyor) k.AktiviteBitir();
         if (k.durum == Durum.KoltugaGidiyor) { k.KontrolAl(); k.KontrolBirak(); }
-        if (k.durum == Durum.Oturuyor || k.durum == Durum.Yatiyor) { k.KalkmayaBasla(); Assert.True(Bekle(() => k.durum == Durum.Serbest, 3)); }
+        if (k.durum == Durum.Oturuyor || k.durum == Durum.Yatiyor) { k.KalkmayaBasla(); Assert.True(Bekle(() => k.durum == Durum.Serbest, 3), k.kimlik + " " + k.durum); }
         if (yer != null) k.Isinla(yer.Value, yon);
         return k;
     }
