@@ -1,5 +1,6 @@
 // Stand-in for Unity (UnityEngine): the immediate-mode GUI, the screen and the cursor. GUI.Label
 // records what was written where, frame by frame: that list is the screen the host prints.
+// Also the stand-in for Unity's UI package (UnityEngine.UI, UnityEngine.UIElements).
 using System.Collections.Generic;
 
 namespace UnityEngine

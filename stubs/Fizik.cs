@@ -1,5 +1,6 @@
 // Stand-in for Unity (UnityEngine): colliders, rigidbodies and the physics queries, tested
 // against the colliders' world bounds. No physics engine: no contacts and no forces but gravity.
+// Also the stand-in for Unity's AI package (UnityEngine.AI): the whole world is walkable.
 using System;
 using System.Collections.Generic;
 using System.Linq;
