@@ -90,11 +90,6 @@ namespace UnityEngine
             int i = (y * width + x) * 4;
             piksel[i] = Bayt(c.r); piksel[i + 1] = Bayt(c.g); piksel[i + 2] = Bayt(c.b); piksel[i + 3] = Bayt(c.a);
         }
-        public Color GetPixel(int x, int y)
-        {
-            int i = (Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)) * 4;
-            return new Color(piksel[i] / 255f, piksel[i + 1] / 255f, piksel[i + 2] / 255f, piksel[i + 3] / 255f);
-        }
         static byte Bayt(float f) => (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255);
         public void Apply() { }
 
@@ -144,11 +139,9 @@ namespace UnityEngine
             degerler = new Dictionary<string, object>(kaynak.degerler);
             anahtarlar = new HashSet<string>(kaynak.anahtarlar);
         }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Texture mainTexture { get => degerler.TryGetValue("_MainTex", out var t) ? t as Texture : null; set => SetTexture("_MainTex", value); }
         public void SetTexture(string ad, Texture t) => degerler[ad] = t;
-        public Texture GetTexture(string ad) => degerler.TryGetValue(ad, out var t) ? t as Texture : null;
         public void SetColor(string ad, Color c) => degerler[ad] = c;
-        public Color GetColor(string ad) => degerler.TryGetValue(ad, out var c) && c is Color r ? r : Color.white;
         public void SetFloat(string ad, float f) => degerler[ad] = f;
         public float GetFloat(string ad) => degerler.TryGetValue(ad, out var f) && f is float r ? r : 0;
         public bool HasProperty(string ad) => degerler.ContainsKey(ad);

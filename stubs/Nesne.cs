@@ -196,8 +196,6 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => ebeveyn; set => SetParent(value, true); }
-        public int childCount => cocuklar.Count;
-        public Transform GetChild(int i) => cocuklar[i];
         public IEnumerator GetEnumerator() => cocuklar.ToList().GetEnumerator();
 
         internal IEnumerable<Transform> Agac()

@@ -10,12 +10,12 @@ public class EtkilesimTestleri : Ortam
     public void KapiEIleAcilirKapanir_IguanaSevilir_RafSilahVerirAlir()
     {
         var kapi = O.onKapi;
-        var k = Oyna("rraenee", kapi.transform.position + Vector3.left * 1.2f, 90);
+        var k = Oyna("rraenee", kapi.transform.position + -Vector3.right * 1.2f, 90);
         Bas(Key.E);
         k.Isinla(new Vector3(6, 0, -3), 0);
         Kare(2);
         Assert.InRange(kapi.kanat.localEulerAngles.y, 95, 101);
-        k.Isinla(kapi.transform.position + Vector3.left * 1.2f, 90);
+        k.Isinla(kapi.transform.position + -Vector3.right * 1.2f, 90);
         Bas(Key.E);
         k.Isinla(new Vector3(6, 0, -3), 0);
         Kare(2);

@@ -72,7 +72,7 @@ public class OyuncuTestleri : Ortam
 
         var yatak = Bul<Koltuk>("L_koltuk_yatak");
         if (yatak.dolu != null) Serbest(yatak.dolu);
-        k.Isinla(yatak.Yaklasma + Vector3.left * 0.8f, 90);
+        k.Isinla(yatak.Yaklasma + -Vector3.right * 0.8f, 90);
         Kare(0.2f);
         Bas(Key.E);
         Assert.True(Bekle(() => k.durum == Durum.Yatiyor, 5));
