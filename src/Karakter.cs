@@ -418,7 +418,7 @@ public class Karakter : MonoBehaviour
             {
                 Oyun.I?.Olay("uyudu", this);
                 Yonetmen.I?.UyuyanaBattaniye(this);
-                if (oyuncu && kimlik == "eldadex") Gorevler.Tamamla("uyku");
+                if (oyuncu && kimlik == "elraenn") Gorevler.Tamamla("uyku");
             }
         }
         else

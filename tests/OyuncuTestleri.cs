@@ -54,7 +54,7 @@ public class OyuncuTestleri : Ortam
     }
 
     [Fact]
-    public void EKoltugaOturturVeKaldirir_ZUyuklatir_YatakUyutur()
+    public void EKoltugaOturturVeKaldirir_ZUyuklatir_YatakUyutur_GorevYalnizElraennIcin()
     {
         var koltuk = Bul<Koltuk>("taner_kosesi");
         if (koltuk.dolu != null) Serbest(koltuk.dolu);
@@ -77,6 +77,12 @@ public class OyuncuTestleri : Ortam
         Bas(Key.E);
         Assert.True(Bekle(() => k.durum == Durum.Yatiyor, 5));
         Assert.True(k.uyuyor);
+        Assert.Contains("○  Elraenn olarak L koltukta uyu", Ekran);
+
+        Serbest(k, new Vector3(4, 0, 8));
+        Oyna("elraenn", yatak.Yaklasma + -Vector3.right * 0.8f, 90);
+        Bas(Key.E);
+        Assert.True(Bekle(() => Kisi("elraenn").durum == Durum.Yatiyor, 5));
         Assert.True(Gorev("Elraenn olarak L koltukta uyu"));
     }
 
