@@ -172,7 +172,9 @@ public static class Sahne
         // ---- etkileşimler ----
         var kapi = Ekle<Kapi>("on_kapi", new Vector3(13, 0, 2));
         kapi.ipucu = "kapıyı aç / kapat";
-        kapi.kanat = Kutu("kanat", new Vector3(0, 1, 0), new Vector3(0.1f, 2, 1), kapi.transform).transform;
+        // Menteşe kapı boşluğunun bir kenarında, kanat ona yarım genişlik uzakta: kanat menteşe çevresinde döner.
+        kapi.kanat = Yeni("mentese", new Vector3(0, 0, -0.5f), 0, kapi.transform).transform;
+        Kutu("kanat", new Vector3(0, 1, 0.5f), new Vector3(0.1f, 2, 1), kapi.kanat);
         oyun.onKapi = kapi;
         oyun.kapiDisi = Yeni("kapi_disi", new Vector3(14.5f, 0, 2), 270).transform;
         var iguana = Ekle<Iguana>("iguana", new Vector3(8, 3.2f, 10.4f));

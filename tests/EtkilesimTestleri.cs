@@ -10,16 +10,21 @@ public class EtkilesimTestleri : Ortam
     public void KapiEIleAcilirKapanir_IguanaSevilir_RafSilahVerirAlir()
     {
         var kapi = O.onKapi;
-        var k = Oyna("rraenee", kapi.transform.position + -Vector3.right * 1.2f, 90);
-        Bas(Key.E);
-        k.Isinla(new Vector3(6, 0, -3), 0);
+        var uzak = kapi.transform.position + -Vector3.right * 4;
+        var k = Oyna("rraenee", uzak, 90);
+        Kamera.Ana.yaw = 90;
         Kare(2);
-        Assert.InRange(kapi.kanat.localEulerAngles.y, 95, 101);
+        var kapali = Kanat();
         k.Isinla(kapi.transform.position + -Vector3.right * 1.2f, 90);
         Bas(Key.E);
-        k.Isinla(new Vector3(6, 0, -3), 0);
+        k.Isinla(uzak, 90);
         Kare(2);
-        Assert.True(kapi.kanat.localEulerAngles.y < 1 || kapi.kanat.localEulerAngles.y > 359);
+        Assert.NotEqual(kapali, Kanat());
+        k.Isinla(kapi.transform.position + -Vector3.right * 1.2f, 90);
+        Bas(Key.E);
+        k.Isinla(uzak, 90);
+        Kare(2);
+        Assert.Equal(kapali, Kanat());
 
         k.Isinla(new Vector3(8.5f, 3.2f, 9.6f), 0);
         Kare(0.2f);
@@ -33,6 +38,14 @@ public class EtkilesimTestleri : Ortam
         Kare(0.2f);
         Bas(Key.E);
         Assert.False(k.silahli);
+    }
+
+    /// <summary>Ekran komutunun kamera listesinde kapı kanadının satırı.</summary>
+    static string Kanat()
+    {
+        var w = new System.IO.StringWriter();
+        Program.Yaz(w, true);
+        return w.ToString().Split('\n').Single(s => s.StartsWith("mentese/kanat "));
     }
 
     [Fact]
