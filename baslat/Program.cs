@@ -46,7 +46,7 @@ public static class Program
             if (i == p.Length - 1 && i > 0 && Sayi(p[i], out sure)) break;
             if (p[i].Equals("leftButton", StringComparison.OrdinalIgnoreCase)) sol = true;
             else if (p[i].Equals("rightButton", StringComparison.OrdinalIgnoreCase)) sag = true;
-            else if (Enum.TryParse(p[i], true, out Key k) && !int.TryParse(p[i], out _)) tuslar.Add(k);
+            else if (Enum.GetNames<Key>().Contains(p[i], StringComparer.OrdinalIgnoreCase) && Enum.TryParse(p[i], true, out Key k)) tuslar.Add(k);
             else return Hata(cikti, p);
         }
         Calistir(tuslar, sol, sag, Vector2.zero, Vector2.zero, sure);

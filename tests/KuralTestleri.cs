@@ -179,4 +179,17 @@ public class KuralTestleri : Ortam
         Assert.True(on > 0.45f, on.ToString());
         Assert.True((float)Alan(atv, "hiz") < 0.1f);
     }
+
+    [Fact]
+    public void BaslaticiYalnizTekTusAdiniAnlar_VirgulluListeVeSayiKareCalistirmaz()
+    {
+        var w = new System.IO.StringWriter();
+        int kare = Time.frameCount;
+        Assert.False(Program.Komut(new[] { "H,Tab" }, w));
+        Assert.False(Program.Komut(new[] { "5" }, w));
+        Assert.Equal(kare, Time.frameCount);
+        Assert.Equal("anlaşılmadı: H,Tab\nanlaşılmadı: 5\n", w.ToString().Replace("\r", ""));
+        Assert.True(Program.Komut(new[] { "tab" }, w));
+        Assert.Equal(kare + 1, Time.frameCount);
+    }
 }
