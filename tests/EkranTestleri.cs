@@ -12,7 +12,7 @@ public class EkranTestleri : Ortam
         var koltuk = Bul<Koltuk>(koltukAdi);
         if (koltuk.dolu != null) Serbest(koltuk.dolu);
         var k = Oyna("rraenee", koltuk.Yaklasma + koltuk.transform.forward * 0.6f, koltuk.transform.eulerAngles.y + 180);
-        if (koltuk.dolu != null) Serbest(koltuk.dolu);
+        Uzaklastir();
         Bas(Key.E);
         Assert.Same(koltuk, k.koltuk);
         Assert.True(Bekle(() => k.durum == Durum.Oturuyor, 3));

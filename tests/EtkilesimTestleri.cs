@@ -12,6 +12,7 @@ public class EtkilesimTestleri : Ortam
         var kapi = O.onKapi;
         var uzak = kapi.transform.position + -Vector3.right * 4;
         var k = Oyna("rraenee", uzak, 90);
+        Uzaklastir();
         Kamera.Ana.yaw = 90;
         Kare(2);
         var kapali = Kanat();

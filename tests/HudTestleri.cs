@@ -46,6 +46,9 @@ public class HudTestleri : Ortam
     public void SaatVeUykululukZamaniIzler_KarartmaVeIsikCarpani()
     {
         Oyna("rraenee", new Vector3(-3, 0, 2));
+        // Yönetmenin ve senaryonun olayları ışıklarla oynamasın.
+        Yonetmen.I.otomatikKapali = true;
+        Senaryo.I.enabled = false;
         Assert.Contains("22:00", Ekran);
         Kare(25);
         Assert.Contains("22:05", Ekran);

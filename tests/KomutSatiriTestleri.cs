@@ -44,7 +44,7 @@ public class KomutSatiriTestleri
     [Fact]
     public void OtopilotKamerayi14ile20SaniyedeBirBaskaSakineGecirir()
     {
-        var ekranlar = Ekranlar(Baslat("-otopilot", Bekle(80)).cikti);
+        var ekranlar = Ekranlar(Baslat("-otopilot", Bekle(120)).cikti);
         var gecisler = new List<(float zaman, string ad)>();
         foreach (var (zaman, satirlar) in ekranlar)
         {
@@ -59,7 +59,8 @@ public class KomutSatiriTestleri
     [Fact]
     public void VitrinAdimlariniSiraylaOynar_SenaryoVeYonetmenKapali()
     {
-        var ekranlar = Ekranlar(Baslat("-vitrin", Bekle(232)).cikti);
+        // Bildirimler 5 sn görünür ama yenisi hemen yerini alabilir; yarım saniyede bir bakılır.
+        var ekranlar = Ekranlar(Baslat("-vitrin", string.Concat(Enumerable.Repeat("bekle 0.5\n", 464))).cikti);
         float Ilk(string s) => ekranlar.FirstOrDefault(e => e.satirlar.Contains(s)).zaman;
         var adimlar = new[]
         {

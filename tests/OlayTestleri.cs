@@ -168,6 +168,8 @@ public class OlayTestleri : Ortam
         // Yönetmenin ve senaryonun olayları misafirleri yoldan çekmesin.
         Yonetmen.I.otomatikKapali = true;
         Senaryo.I.enabled = false;
+        // Evdekiler misafirlerle sohbete durup yollarını kesmesin.
+        foreach (var x in O.karakterler.Where(x => !x.misafir && !x.oyuncu)) x.gameObject.SetActive(false);
         var firat = Kisi("firat");
         Ziyaret.I.NoluyoYa();
         Assert.True(Bekle(() => Secim.I.Acik, 6));

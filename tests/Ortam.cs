@@ -33,6 +33,8 @@ public abstract class Ortam : IDisposable
         Balon.Hepsi.Clear();
         foreach (var ad in new[] { "mesajlar", "bekleyen" })
             ((List<string>)typeof(Chat).GetField(ad, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        typeof(Chat).GetField("sonraki", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+        typeof(Chat).GetField("izleyiciSayi", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         Sahne.Kur();
         Kare();
         UnityEngine.Random.InitState(11);
@@ -85,6 +87,21 @@ public abstract class Ortam : IDisposable
         Serbest(k, yer, yon);
         Kare(0.5f);
         return k;
+    }
+
+    /// <summary>
+    /// Oyuncudan başka herkesi kaldırıp evin dışına dizer ve 25 sn orada tutar: yakındaki biri E'yi
+    /// sohbete çevirmesin, kapıyı açmasın.
+    /// </summary>
+    protected static void Uzaklastir()
+    {
+        int i = 0;
+        foreach (var k in O.karakterler.Where(k => !k.oyuncu && k.gameObject.activeInHierarchy).ToList())
+        {
+            var yer = new Vector3(-3, 0, 4 + 1.5f * i++);
+            Serbest(k, yer);
+            k.GitVeBekle(yer);
+        }
     }
 
     protected static object Alan(object o, string ad) => o.GetType().GetField(ad, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);

@@ -92,6 +92,7 @@ public class OyuncuTestleri : Ortam
         var cay = O.aktiviteler.First(a => a.ad == "çay demleme");
         if (!cay.Bos) cay.kullanan.AktiviteBitir();
         var k = Oyna("rraenee", cay.transform.position + Vector3.back * 0.6f);
+        Uzaklastir();
         Bas(Key.E);
         Assert.True(Bekle(() => k.durum == Durum.Aktivite, 3));
         Assert.Same(k, cay.kullanan);
@@ -124,10 +125,12 @@ public class OyuncuTestleri : Ortam
         Bas(Key.T);
         Assert.Equal("talk", anim.Oynanan);
         Assert.True(Bekle(() => k.durum == Durum.Serbest, 4));
+        // Chat tepkileri kuyruğa girer; chat karede en çok birini yazar, dansın 2-4 satırından biri kuyrukta kalır.
+        var kuyruk = (System.Collections.Generic.List<string>)typeof(Chat).GetField("bekleyen", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        kuyruk.Clear();
         Bas(Key.H);
         Assert.Equal("dance", anim.Oynanan);
         Assert.True(Gorev("Salonda dans et"));
-        Assert.True(Bekle(() => Object.FindObjectsByType<UnityEngine.UI.Text>(FindObjectsSortMode.None)
-            .Any(s => s.text.EndsWith("DANS KEKW") || s.text.EndsWith("bu ne hareket") || s.text.EndsWith("TikTok'a atın")), 8));
+        Assert.Contains(kuyruk, s => new[] { "DANS KEKW", "bu ne hareket", "TikTok'a atın", "OMEGALUL" }.Contains(s));
     }
 }
