@@ -31,10 +31,9 @@ public abstract class Ortam : IDisposable
         Hedef.Skor = 0;
         Chat.HizCarpani = 1;
         Balon.Hepsi.Clear();
-        foreach (var ad in new[] { "mesajlar", "bekleyen" })
-            ((List<string>)typeof(Chat).GetField(ad, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        typeof(Chat).GetField("sonraki", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
-        typeof(Chat).GetField("izleyiciSayi", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+        foreach (var ad in new[] { "mesajlar", "bekleyen" }) ((List<string>)ChatAlani(ad).GetValue(null)).Clear();
+        ChatAlani("sonraki").SetValue(null, 0f);
+        ChatAlani("izleyiciSayi").SetValue(null, 0);
         Sahne.Kur();
         Kare();
         UnityEngine.Random.InitState(11);
@@ -103,6 +102,9 @@ public abstract class Ortam : IDisposable
             k.GitVeBekle(yer);
         }
     }
+
+    /// <summary>Chat'in bütün panellerin paylaştığı gizli statik alanı.</summary>
+    protected static FieldInfo ChatAlani(string ad) => typeof(Chat).GetField(ad, BindingFlags.Static | BindingFlags.NonPublic);
 
     protected static object Alan(object o, string ad) => o.GetType().GetField(ad, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     protected static void Alan(object o, string ad, object deger) => o.GetType().GetField(ad, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, deger);

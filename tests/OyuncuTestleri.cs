@@ -126,7 +126,7 @@ public class OyuncuTestleri : Ortam
         Assert.Equal("talk", anim.Oynanan);
         Assert.True(Bekle(() => k.durum == Durum.Serbest, 4));
         // Chat tepkileri kuyruğa girer; chat karede en çok birini yazar, dansın 2-4 satırından biri kuyrukta kalır.
-        var kuyruk = (System.Collections.Generic.List<string>)typeof(Chat).GetField("bekleyen", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        var kuyruk = (System.Collections.Generic.List<string>)ChatAlani("bekleyen").GetValue(null);
         kuyruk.Clear();
         Bas(Key.H);
         Assert.Equal("dance", anim.Oynanan);
