@@ -10,7 +10,6 @@ public class EkranTestleri : Ortam
     static Karakter EkranaOtur(string koltukAdi)
     {
         var koltuk = Bul<Koltuk>(koltukAdi);
-        if (koltuk.dolu != null) Serbest(koltuk.dolu);
         var k = Oyna("rraenee", koltuk.Yaklasma + koltuk.transform.forward * 0.6f, koltuk.transform.eulerAngles.y + 180);
         Uzaklastir();
         Bas(Key.E);

@@ -90,7 +90,6 @@ public class OyuncuTestleri : Ortam
     public void EAktiviteyiBaslatir_UzaklasmakBitirir()
     {
         var cay = O.aktiviteler.First(a => a.ad == "çay demleme");
-        if (!cay.Bos) cay.kullanan.AktiviteBitir();
         var k = Oyna("rraenee", cay.transform.position + Vector3.back * 0.6f);
         Uzaklastir();
         Bas(Key.E);
