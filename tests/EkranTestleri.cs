@@ -81,9 +81,11 @@ public class EkranTestleri : Ortam
         Alan(lab, "hareket", false);
         Alan(lab, "vHuc", new Vector2Int(0, 0));
         Alan(lab, "vPoz", dunya.Invoke(lab, new object[] { new Vector2Int(0, 0) }));
+        // Demo oturmadan önce çıkışa varmış olabilir; kat nereden olursa bir artar.
+        var kat = (int)Alan(lab, "kat");
         Tut(0.4f, tus);
         Assert.True(Gorev("Kaçtın mı"));
-        Assert.True(Bekle(() => Yazi("ust").Contains("KAT 2"), 3));
+        Assert.True(Bekle(() => Yazi("ust").Contains($"KAT {kat + 1}"), 3));
 
         Assert.True(Bekle(() => (float)Alan(lab, "bekle") <= 0, 5));
         Alan(lab, "vPoz", Alan(lab, "oPoz"));
