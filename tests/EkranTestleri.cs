@@ -54,11 +54,10 @@ public class EkranTestleri : Ortam
     [Fact]
     public void KimseOturmazkenBotlarDemoOynar()
     {
-        var tv = Senaryo.I.salonTV;
-        foreach (var k in tv.oyuncular.Where(x => x != null).ToList()) Serbest(k);
+        Uzaklastir();
         Kare();
         Assert.True(Bul<Transform>("demo").gameObject.activeSelf);
-        Assert.Equal("CPU   0 - 0   CPU", Yazi("skor").Replace("1", "0").Replace("2", "0"));
+        Assert.Matches(@"^CPU   \d - \d   CPU$", Yazi("skor"));
         var pul = new[] { Bul<Transform>("pul0"), Bul<Transform>("pul1") };
         var once = pul.Select(p => p.localPosition).ToArray();
         Kare(3);
