@@ -35,6 +35,7 @@ public class EkranTestleri : Ortam
         void Sut(float y)
         {
             Alan(futbol, "bekle", 0f);
+            ((Vector2[])Alan(futbol, "poz"))[1] = new Vector2(3, 0); // sağdaki bot kalenin önünden çekilir
             Alan(futbol, "topPoz", new Vector2(8.3f, y));
             Alan(futbol, "topHiz", new Vector2(6, 0));
             Kare(); Kare();
