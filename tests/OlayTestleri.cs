@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -170,6 +171,7 @@ public class OlayTestleri : Ortam
         Senaryo.I.enabled = false;
         // Evdekiler misafirlerle sohbete durup yollarını kesmesin.
         foreach (var x in O.karakterler.Where(x => !x.misafir && !x.oyuncu)) x.gameObject.SetActive(false);
+        ((List<Karakter>)Alan(O, "disarida")).Clear(); // zil çalınca dışarıdaki de gelmesin
         var firat = Kisi("firat");
         Ziyaret.I.NoluyoYa();
         Assert.True(Bekle(() => Secim.I.Acik, 6));
