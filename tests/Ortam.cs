@@ -65,10 +65,11 @@ public abstract class Ortam : IDisposable
         return true;
     }
 
-    /// <summary>Dışarıdaysa içeri alır, oturuyorsa, yatıyorsa ya da bir işteyse serbest bırakır.</summary>
+    /// <summary>Dışarıdaysa içeri alır, emote bitene dek bekler; oturuyorsa, yatıyorsa ya da bir işteyse serbest bırakır.</summary>
     protected static Karakter Serbest(Karakter k, Vector3? yer = null, float yon = 0)
     {
         if (!k.gameObject.activeSelf) k.gameObject.SetActive(true);
+        if (k.durum == Durum.Emote) Assert.True(Bekle(() => k.durum != Durum.Emote, 13), k.kimlik + " " + k.durum);
         if (k.durum == Durum.Aktivite || k.durum == Durum.AktiviteyeGidiyor) k.AktiviteBitir();
         if (k.durum == Durum.KoltugaGidiyor) { k.KontrolAl(); k.KontrolBirak(); }
         if (k.durum == Durum.Oturuyor || k.durum == Durum.Yatiyor) { k.KalkmayaBasla(); Assert.True(Bekle(() => k.durum == Durum.Serbest, 3), k.kimlik + " " + k.durum); }
