@@ -16,8 +16,8 @@ public class HudTestleri : Ortam
         Assert.True(Bekle(() => Enumerable.Range(0, 15).Count(i => Satir(i).EndsWith(": TEPKI_A") || Satir(i).EndsWith(": TEPKI_B")) >= 2, 20));
         var izleyici = Bul<UnityEngine.UI.Text>("izleyici").text;
         Assert.StartsWith("CANLI · ", izleyici);
-        Kare(10);
-        Assert.NotEqual(izleyici, Bul<UnityEngine.UI.Text>("izleyici").text);
+        // Dalgalanma birkaç mesajda sıfıra da toplanabilir; değişene dek bekle.
+        Assert.True(Bekle(() => Bul<UnityEngine.UI.Text>("izleyici").text != izleyici, 20));
         for (int i = 0; i < 70; i++) Chat.Ekle("satir " + i, "test");
         for (int i = 0; i < 15; i++) Assert.EndsWith($"<b>test</b></color>: satir {55 + i}", Satir(i));
     }
