@@ -21,7 +21,9 @@ public class OlayTestleri : Ortam
         var oturan = ev.Where(k => k.durum == Durum.Oturuyor || k.durum == Durum.Yatiyor).ToList();
         foreach (var k in oturan) k.KalkmayaBasla();
         Assert.True(Bekle(() => oturan.All(k => k.durum == Durum.Serbest), 3));
-        foreach (var k in ev) { Serbest(k); k.KontrolAl(); k.KontrolBirak(); }
+        // Sonrakini beklerken öncekiler yeniden bir işe dalmış olabilir; hepsi serbest kalana dek yinele.
+        for (int tur = 0; tur < 4 && (tur == 0 || ev.Any(k => k.durum != Durum.Serbest)); tur++)
+            foreach (var k in ev) { Serbest(k); k.KontrolAl(); k.KontrolBirak(); }
     }
 
     static Transform Nesne(string ad) => UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name == ad);
@@ -166,8 +168,9 @@ public class OlayTestleri : Ortam
     public void ZilCalar_PanelSorar_MisafirlerKapidanGelirVeAkvaryumaGider()
     {
         Oyna("rraenee", new Vector3(-3, 0, 2));
-        // Yönetmenin ve senaryonun olayları misafirleri yoldan çekmesin.
+        // Yönetmenin ve senaryonun olayları (uyuyana bekleyen battaniye de) misafirleri yoldan çekmesin.
         Yonetmen.I.otomatikKapali = true;
+        Yonetmen.I.StopAllCoroutines();
         Senaryo.I.enabled = false;
         // Evdekiler misafirlerle sohbete durup yollarını kesmesin.
         foreach (var x in O.karakterler.Where(x => !x.misafir && !x.oyuncu)) x.gameObject.SetActive(false);
