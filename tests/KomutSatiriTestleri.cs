@@ -27,7 +27,7 @@ public class KomutSatiriTestleri
         return (cikti.Result, hata.Result);
     }
 
-    static string Bekle(int kez) => string.Concat(Enumerable.Repeat("bekle 1\n", kez));
+    static string Bekle(int kez, string adim = "1") => string.Concat(Enumerable.Repeat($"bekle {adim}\n", kez));
 
     /// <summary>Her komuttan sonra basılan ekranlar: zaman ve satırlar.</summary>
     static List<(float zaman, List<string> satirlar)> Ekranlar(string cikti)
@@ -60,7 +60,7 @@ public class KomutSatiriTestleri
     public void VitrinAdimlariniSiraylaOynar_SenaryoVeYonetmenKapali()
     {
         // Bildirimler 5 sn görünür ama yenisi hemen yerini alabilir; yarım saniyede bir bakılır.
-        var ekranlar = Ekranlar(Baslat("-vitrin", string.Concat(Enumerable.Repeat("bekle 0.5\n", 464))).cikti);
+        var ekranlar = Ekranlar(Baslat("-vitrin", Bekle(464, "0.5")).cikti);
         float Ilk(string s) => ekranlar.FirstOrDefault(e => e.satirlar.Contains(s)).zaman;
         var adimlar = new[]
         {
