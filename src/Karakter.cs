@@ -651,8 +651,8 @@ public class Karakter : MonoBehaviour
 
     public void EleAl(string prefab, Vector3? yer = null, Vector3? aci = null)
     {
-        // ElBirak clears tasiyor and kahveli. Callers must therefore set their own flag after
-        // EleAl, as KahveAl and KoliAl do.
+        // ElBirak clears tasiyor, kahveli and silahli. Callers must therefore set their own flag
+        // after EleAl, as KahveAl, KoliAl and SilahAl do.
         ElBirak();
         GameObject p = Resources.Load<GameObject>(prefab);
         if (p == null || sagEl == null) return;
@@ -664,7 +664,7 @@ public class Karakter : MonoBehaviour
     public void ElBirak()
     {
         if (eldeki != null) Object.Destroy(eldeki);
-        eldeki = null; tasiyor = false; kahveli = false;
+        eldeki = null; tasiyor = false; kahveli = false; silahli = false; nisanda = false;
     }
 
     public void KahveAl()

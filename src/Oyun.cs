@@ -39,6 +39,7 @@ public class Oyun : MonoBehaviour
     int menuSecim;
     public bool otopilot;
     GUIStyle sDev, sAlt;
+    System.Action<Font> atlasYenilendi;
 
     void Awake()
     {
@@ -49,6 +50,9 @@ public class Oyun : MonoBehaviour
         Yuvarlak = Yardim.Beyaz;
         Ucgen = UcgenYap();
     }
+
+    // The handler is static, so it is removed with the controller that added it.
+    void OnDestroy() { Font.textureRebuilt -= atlasYenilendi; }
 
     static Texture2D UcgenYap()
     {
@@ -93,7 +97,7 @@ public class Oyun : MonoBehaviour
         ef();
         // Dynamic font atlases can be rebuilt into a new texture when characters are added, so the
         // materials are repointed after every rebuild.
-        Font.textureRebuilt += f => ef();
+        Font.textureRebuilt += atlasYenilendi = f => ef();
         if (aktiviteler.Count == 0) aktiviteler = FindObjectsByType<Aktivite>(FindObjectsSortMode.None).ToList();
 
         // Evi karartmak için sabit ev ışıkları

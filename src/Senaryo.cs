@@ -403,7 +403,7 @@ public class Senaryo : MonoBehaviour
             s =>
             {
                 var at = O.aktiviteler.FirstOrDefault(a => a && a.ad == "tarantulayı kola al");
-                if (s == 0 && at != null && at.Bos) { el.AktiviteyeYonel(at); Chat.Tepki("ABİ İNDİR", "tüylü dostumuz", "ben kaçtım", "KEKW"); }
+                if (s == 0) { if (at != null && at.Bos) el.AktiviteyeYonel(at); Chat.Tepki("ABİ İNDİR", "tüylü dostumuz", "ben kaçtım", "KEKW"); }
                 else if (s == 1) { el.Konus("Bakın burada, uyuyor", 2.5f); Chat.Tepki("tatlıymış aslında", "bakamıyorum"); }
                 else { Oyuncu?.Konus("Ben yokum!", 1.8f); Chat.Tepki("haklısın", "KEKW", "korkak W"); }
             }, 13f, -1);

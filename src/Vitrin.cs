@@ -77,7 +77,7 @@ public class Vitrin : MonoBehaviour
 
         // 4. Ceyda
         var c = O.karakterler.FirstOrDefault(k => k != null && k.kimlik == "ceyda");
-        if (c != null) Takip(c, 160f, 2.8f, 14f);
+        if (c != null && c.gameObject.activeInHierarchy) Takip(c, 160f, 2.8f, 14f);
         yield return new WaitForSeconds(10f);
 
         // 5. şömine sohbeti — önce ekibi boşalt

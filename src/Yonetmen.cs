@@ -343,7 +343,7 @@ public class Yonetmen : MonoBehaviour
         yield return new WaitForSeconds(9f);
         // pizzaya dönsünler ki 5-6 kişi aynı tabaktan yesin (güvenlik ağı)
         foreach (var k in l.Take(noktalar.Length))
-            if (Musait(k) || k.durum == Durum.Serbest)
+            if ((Musait(k) || k.durum == Durum.Serbest) && !k.oyuncu)
             {
                 // Aims at the box's position on the floor; y is zeroed so the character only turns
                 // around the vertical axis.
@@ -499,13 +499,16 @@ public class Yonetmen : MonoBehaviour
             // Placed on the spine bone if found, else 0.6 m above the root, then raised 0.05.
             battaniye.transform.position = (gog ? gog.position : uyuyan.transform.position + Vector3.up * 0.6f) + Vector3.up * 0.05f;
             battaniye.transform.rotation = uyuyan.transform.rotation * Quaternion.Euler(0, 90, 0);
+            ortulen = uyuyan;
         }
         Chat.Tepki("battaniye örttüler", "ne tatlı", "<3", "uyandırmayın");
         while (uyuyan != null && uyuyan.durum == Durum.Yatiyor) yield return null;
-        // The blanket is hidden once the sleeper leaves the lying state.
-        if (battaniye) battaniye.SetActive(false);
+        // The blanket is hidden once the sleeper leaves the lying state, unless it has since been
+        // laid on another sleeper.
+        if (battaniye && ortulen == uyuyan) battaniye.SetActive(false);
     }
 
     GameObject battaniye;
+    Karakter ortulen;
     bool korkuModu;
 }

@@ -92,6 +92,7 @@ public class OyuncuTestleri : Ortam
         var cay = O.aktiviteler.First(a => a.ad == "çay demleme");
         var k = Oyna("rraenee", cay.transform.position + Vector3.back * 0.6f);
         Uzaklastir();
+        k.SilahAl();
         Bas(Key.E);
         Assert.True(Bekle(() => k.durum == Durum.Aktivite, 3));
         Assert.Same(k, cay.kullanan);
@@ -99,6 +100,8 @@ public class OyuncuTestleri : Ortam
         Tut(0.5f, Key.S);
         Assert.Equal(Durum.Serbest, k.durum);
         Assert.True(cay.Bos);
+        // Tüfek elden çıkınca silahlı kalınmaz.
+        Assert.False(k.silahli);
     }
 
     [Fact]
