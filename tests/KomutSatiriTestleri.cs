@@ -59,8 +59,8 @@ public class KomutSatiriTestleri
     [Fact]
     public void VitrinAdimlariniSiraylaOynar_SenaryoVeYonetmenKapali()
     {
-        // Bildirimler 5 sn görünür ama yenisi hemen yerini alabilir; yarım saniyede bir bakılır.
-        var ekranlar = Ekranlar(Baslat("-vitrin", Bekle(464, "0.5")).cikti);
+        // Bildirimler 5 sn görünür ama yenisi hemen yerini alabilir; saniyede on kez bakılır.
+        var ekranlar = Ekranlar(Baslat("-vitrin", Bekle(2320, "0.1")).cikti);
         float Ilk(string s) => ekranlar.FirstOrDefault(e => e.satirlar.Contains(s)).zaman;
         var adimlar = new[]
         {
