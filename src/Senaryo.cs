@@ -111,7 +111,7 @@ public class Senaryo : MonoBehaviour
         O.Bildir("Salon TV'sinde: Maymun Aklı videosu", 4f);
         Chat.Tepki("MAYMUN AKLI", "bu video efsane", "kendinizi izliyorsunuz KEKW", "yapay zekâ sizi yapmış");
         salonTV.Goster(salonTV.video);
-        ((VideoOyunu)(object)salonTV.video).acik = true;
+        ((VideoOyunu)salonTV.video).acik = true;
 
         // Salonda kim varsa ekrana dönsün: sayılı L köşe + sonraki gelenler sırayla yere
         var bos = O.koltuklar.Where(x => x.dolu == null && !x.yatak && x.name.Contains("L_")).ToList();
@@ -147,7 +147,7 @@ public class Senaryo : MonoBehaviour
         if (yayinda) Chat.Tepki("abone olun Maymun Aklı'na", "W video", "kanal linki?", "<3");
 
         yield return new WaitForSeconds(15f);
-        ((VideoOyunu)(object)salonTV.video).acik = false;
+        ((VideoOyunu)salonTV.video).acik = false;
         salonTV.Goster(salonTV.oyun);
         O.Bildir("Video bitti. Maç kaldığı yerden.", 4f);
     }
@@ -339,7 +339,7 @@ public class Senaryo : MonoBehaviour
         Yardim.Cal("samata" + UnityEngine.Random.Range(1, 5), el.Kafa.position, 0.55f, 1f, 12f);
         // Listeners within 6 units react: seated ones with a seated cheer, others with a laugh.
         foreach (var k in O.karakterler)
-            if ((bool)k && Vector3.Distance(k.transform.position, el.transform.position) < 6f && k != el)
+            if (k && Vector3.Distance(k.transform.position, el.transform.position) < 6f && k != el)
                 k.Tepki(k.durum == Durum.Oturuyor ? "sit_cheer" : "laugh", 2f);
         Chat.Tepki("KEKW", "iguana kral", "buzdolabı KEKW", "gerçek mi bu");
     }
