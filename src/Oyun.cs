@@ -61,9 +61,9 @@ public class Oyun : MonoBehaviour
         for (int y = 0; y < n; y++)
             for (int x = 0; x < n; x++)
             {
-                // This reduces to y / 2, so row y is filled where |x − 16| < y / 2. Row 0 is
-                // empty, and row 31 is almost full width.
-                float g = (float)y / n * n / 2f;
+                // Row y is filled where |x − 16| < y / 2. Row 0 is empty, and row 31 is almost full
+                // width.
+                float g = y / 2f;
                 t.SetPixel(x, y, Mathf.Abs(x - n / 2f) < g ? Color.white : new Color(1, 1, 1, 0));
             }
         t.Apply();
@@ -888,11 +888,10 @@ public class Oyun : MonoBehaviour
                 "J  akşamın listesi   ·   1/2/3  olaylarda seçim",
                 "Esc  imleç   ·   F1  bu yardım",
             };
-                var satirlar = ipuclari;
-                var r = new Rect(28 * s, 28 * s, 560 * s, (satirlar.Length * 30 + 24) * s);
+                var r = new Rect(28 * s, 28 * s, 560 * s, (ipuclari.Length * 30 + 24) * s);
                 Kutu(r, new Color(0.04f, 0.04f, 0.05f, 0.5f), 14 * s);
-                for (int i = 0; i < satirlar.Length; i++)
-                    GUI.Label(new Rect(r.x + 20 * s, r.y + 12 * s + i * 30 * s, r.width, 30 * s), satirlar[i], sKucuk);
+                for (int i = 0; i < ipuclari.Length; i++)
+                    GUI.Label(new Rect(r.x + 20 * s, r.y + 12 * s + i * 30 * s, r.width, 30 * s), ipuclari[i], sKucuk);
             }
         }
 

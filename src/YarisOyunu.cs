@@ -260,8 +260,7 @@ public class YarisOyunu : MiniOyun
         {
             // A new cell is chosen only after the creature has settled on its current one. It
             // chases oHuc, the player's last settled cell.
-            var onumuz = ((vPoz - hV).sqrMagnitude < 0.001f);
-            if (onumuz)
+            if ((vPoz - hV).sqrMagnitude < 0.001f)
             {
                 vAdim = 0.05f;
                 vHuc = Random.value < 0.85f ? SonrakiAdim(vHuc, oHuc) : vHuc;
