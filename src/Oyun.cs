@@ -85,7 +85,7 @@ public class Oyun : MonoBehaviour
         var yazilar = FindObjectsByType<TextMesh>(FindObjectsSortMode.None).Where(t => t.gameObject.layer != 31).ToList();
         foreach (var t in yazilar)
             if (t.font) t.font.RequestCharactersInTexture(t.text, t.fontSize, t.fontStyle);
-        void ef()
+        void AtlasiAta()
         {
             foreach (var t in yazilar)
                 if (t && t.font)
@@ -94,10 +94,10 @@ public class Oyun : MonoBehaviour
                     if (mr && mr.sharedMaterial) mr.sharedMaterial.mainTexture = t.font.material.mainTexture;
                 }
         }
-        ef();
+        AtlasiAta();
         // Dynamic font atlases can be rebuilt into a new texture when characters are added, so the
         // materials are repointed after every rebuild.
-        Font.textureRebuilt += atlasYenilendi = f => ef();
+        Font.textureRebuilt += atlasYenilendi = f => AtlasiAta();
         if (aktiviteler.Count == 0) aktiviteler = FindObjectsByType<Aktivite>(FindObjectsSortMode.None).ToList();
 
         // Evi karartmak için sabit ev ışıkları

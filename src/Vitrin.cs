@@ -60,8 +60,8 @@ public class Vitrin : MonoBehaviour
         yield return new WaitForSeconds(9f);
 
         // 1. oyun oynayan biri
-        var akan = O.karakterler.FirstOrDefault(k => k != null && k.oynuyor) ?? Kim("quavenix");
-        Takip(akan, 150f, 2.6f, 12);
+        var oynayan = O.karakterler.FirstOrDefault(k => k != null && k.oynuyor) ?? Kim("quavenix");
+        Takip(oynayan, 150f, 2.6f, 12);
         yield return new WaitForSeconds(9f);
 
         // 2. eldadex
@@ -104,10 +104,10 @@ public class Vitrin : MonoBehaviour
 
         // 7. havuz partisi
         Ziyaret.I.HavuzPartisi();
-        var peter = O.karakterler.FirstOrDefault(k => k != null &&
+        var serbest = O.karakterler.FirstOrDefault(k => k != null &&
             k.gameObject.activeInHierarchy && k.durum == Durum.Serbest);
-        // If nobody is free, peter is null and the camera stays where it is.
-        Takip(peter, 170f, 4.5f, 18f);
+        // If nobody is free, serbest is null and the camera stays where it is.
+        Takip(serbest, 170f, 4.5f, 18f);
         yield return new WaitForSeconds(22f);
 
         // 8. TV'deki video

@@ -160,14 +160,14 @@ public class Yonetmen : MonoBehaviour
         if (anlatan.durum != Durum.Oturuyor) yield break;   // dizilim iptal olmuş
         O.IsikCarpani(0.45f, 2f);
         anlatan.anlatiyor = true;
-        string[] kisaKisaKapati = {
+        string[] hikaye = {
             "Size bir hikâye anlatayım...",
             "Eski mahallede bir büyücü vardı.",
             "Gece yarısı aynanın karşısına geçtin mi...",
             "Üç kere söylersen...",
             "BLOODY MARY!"
         };
-        foreach (var s in kisaKisaKapati)
+        foreach (var s in hikaye)
         {
             anlatan.Konus(s, 3.2f);
             yield return new WaitForSeconds(3.6f);

@@ -151,20 +151,20 @@ public class Ziyaret : MonoBehaviour
         yield return new WaitForSeconds(3.5f);
 
         // Taner Sempati katına geç
-        if (rehber) rehber.GitVeBekle(new Vector3(4.5f, Kur_KAT, 3.4f));
-        firat.GitVeBekle(new Vector3(5.2f, Kur_KAT, 4.2f));
-        ceyda.GitVeBekle(new Vector3(5.4f, Kur_KAT, 2.6f));
-        yield return Var(rehber ?? firat, rehber ? new Vector3(4.5f, Kur_KAT, 3.4f) : new Vector3(5.2f, Kur_KAT, 4.2f), 35);
+        if (rehber) rehber.GitVeBekle(new Vector3(4.5f, UST_KAT, 3.4f));
+        firat.GitVeBekle(new Vector3(5.2f, UST_KAT, 4.2f));
+        ceyda.GitVeBekle(new Vector3(5.4f, UST_KAT, 2.6f));
+        yield return Var(rehber ?? firat, rehber ? new Vector3(4.5f, UST_KAT, 3.4f) : new Vector3(5.2f, UST_KAT, 4.2f), 35);
         rehber?.Konus("Duvardaki PC'ye bakın. Tertemiz, sıvı yenilendi.", 3.5f);
         yield return new WaitForSeconds(4);
         firat.Konus("Rahatsız oluyorum... bu kadar güzel olmasından.", 3.5f);
         yield return new WaitForSeconds(4);
 
         // iguana odasına
-        if (rehber) rehber.GitVeBekle(new Vector3(7.6f, Kur_KAT, 9.6f));
-        firat.GitVeBekle(new Vector3(8.4f, Kur_KAT, 8.6f));
-        ceyda.GitVeBekle(new Vector3(6.6f, Kur_KAT, 9f));
-        yield return Var(rehber ?? firat, rehber ? new Vector3(7.6f, Kur_KAT, 9.6f) : new Vector3(8.4f, Kur_KAT, 8.6f), 25);
+        if (rehber) rehber.GitVeBekle(new Vector3(7.6f, UST_KAT, 9.6f));
+        firat.GitVeBekle(new Vector3(8.4f, UST_KAT, 8.6f));
+        ceyda.GitVeBekle(new Vector3(6.6f, UST_KAT, 9f));
+        yield return Var(rehber ?? firat, rehber ? new Vector3(7.6f, UST_KAT, 9.6f) : new Vector3(8.4f, UST_KAT, 8.6f), 25);
         rehber?.Konus("Bu da iguanamız. Yanında da tarantula...", 3.2f);
         yield return new WaitForSeconds(3.5f);
         firat.Tepki("scared", 1.2f);
@@ -179,10 +179,10 @@ public class Ziyaret : MonoBehaviour
     // ---- Akvaryum: görüntülü kurduğumuz akvaryum ----
     IEnumerator Akvaryum(Karakter firat, Karakter ceyda, Karakter ev)
     {
-        firat.GitVeBekle(new Vector3(1.6f, Kur_KAT, 9.8f));
-        ceyda.GitVeBekle(new Vector3(1.7f, Kur_KAT, 8.6f));
-        if (ev != null && !ev.oyuncu) ev.GitVeBekle(new Vector3(2.4f, Kur_KAT, 9.2f));
-        yield return Var(firat, new Vector3(1.6f, Kur_KAT, 9.8f), 40);
+        firat.GitVeBekle(new Vector3(1.6f, UST_KAT, 9.8f));
+        ceyda.GitVeBekle(new Vector3(1.7f, UST_KAT, 8.6f));
+        if (ev != null && !ev.oyuncu) ev.GitVeBekle(new Vector3(2.4f, UST_KAT, 9.2f));
+        yield return Var(firat, new Vector3(1.6f, UST_KAT, 9.8f), 40);
         ev?.Konus("Hatırladınız mı? Görüntülü kurmuştuk bunu!", 3.5f);
         yield return new WaitForSeconds(4);
         firat.Konus("Mıknatıs düştüğünde ne panik olmuştuk!", 3.5f);
@@ -221,7 +221,7 @@ public class Ziyaret : MonoBehaviour
     /// <summary>
     /// Height used for every destination on the upper floor.
     /// </summary>
-    static float Kur_KAT => 3.2f;
+    const float UST_KAT = 3.2f;
 
     // ==================== HAVUZ PARTİSİ ====================
     public void HavuzPartisi(int secim = 0)
