@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Arabada oturulabilen ya da yatılabilen yerlerin işaretleyicisi.</summary>
+/// <summary>Evde oturulabilen ya da yatılabilen yerlerin işaretleyicisi.</summary>
 public class Koltuk : MonoBehaviour
 {
     public bool yatak;

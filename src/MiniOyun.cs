@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Arabadaki küçük oyunların tabanı. Her oyun kendi ortografik kamerasıyla
+/// Evdeki küçük oyunların tabanı. Her oyun kendi ortografik kamerasıyla
 /// kendi RenderTexture'ına çizer; bu RT ekranın yüzey malzemesine bağlanır.
 /// </summary>
 public abstract class MiniOyun : MonoBehaviour

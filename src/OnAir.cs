@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Arabanın üstündeki CANLI yazısının ışığını titretir.</summary>
+/// <summary>Yayın PC'sinin üstündeki CANLI yazısının ışığını titretir.</summary>
 public class OnAir : MonoBehaviour
 {
     public Renderer r;
