@@ -70,14 +70,11 @@ public class Vitrin : MonoBehaviour
         yield return new WaitForSeconds(6f);
 
         // 3. Fırat
-        var f = O.karakterler.FirstOrDefault(k => k != null && k.kimlik == "firat");
-        // This lookup also finds inactive characters, so activity is checked here.
-        if (f != null && f.gameObject.activeInHierarchy) Takip(f, 200f, 3.2f, 14);
+        Takip(Kim("firat"), 200f, 3.2f, 14);
         yield return new WaitForSeconds(16f);
 
         // 4. Ceyda
-        var c = O.karakterler.FirstOrDefault(k => k != null && k.kimlik == "ceyda");
-        if (c != null && c.gameObject.activeInHierarchy) Takip(c, 160f, 2.8f, 14f);
+        Takip(Kim("ceyda"), 160f, 2.8f, 14f);
         yield return new WaitForSeconds(10f);
 
         // 5. şömine sohbeti — önce ekibi boşalt
