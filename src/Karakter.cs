@@ -704,7 +704,7 @@ public class Karakter : MonoBehaviour
         silahli = true;
     }
 
-    public void SilahBirak() { ElBirak(); silahli = false; nisanda = false; }
+    public void SilahBirak() { ElBirak(); }
 
     bool NisanAl()
     {
